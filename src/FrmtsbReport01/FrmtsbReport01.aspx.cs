@@ -10,7 +10,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Core.BaseForm;
-using Microsoft.Practices.Unity;
+using Unity;
 using codDepartNameT.Interface.Service;
 using codOutlayCodeT.Interface.Service;
 using codOutlayCodeT.Domain.DTOs;
@@ -399,6 +399,7 @@ namespace UI.tsbReports.Web.FrmtsbReport01
                     // This call also fills _oANMemoDic and _memoList as a side effect. getFootMemo
                     // and mappingMemo rely on that, so this method must run before them.
                     dr["備註"] = this.getRemarksString(RyDr);
+                    this._fimPKList.Add(RyDr["fimPK"].ToString());
 
                     RD.Rows.Add(dr);
                 }

@@ -2,16 +2,14 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Domain.SP.Input;
 using UI.tsbReports.Web.Account;
 using ToolsFun;
 using System.Data;
 using DB.tsbReports.DAT;
 using System.Linq;
 using System.Collections.Generic;
-using Domain.SP.Output;
 using ExcelHelper;
-using Microsoft.Practices.Unity;
+using Unity;
 using codDepartNameT.Domain.DTOs;
 using codDepartNameT.Interface.Service;
 using codOutlayCodeT.Interface.Service;
@@ -208,8 +206,8 @@ namespace UI.tsbReports.Web.FrmtsbReport02
                 }
                 else
                 {
-                    // getGridData reads _fimPKList, which this handler reset to empty and nothing
-                    // here fills. As shown, the grid is bound to an empty table.
+                    // getGridData reads _fimPKList, which getExportReport filled with the rows'
+                    // attachment keys.
                     DataTable result = getGridData();
                     foreach (DataRow dr in result.Rows)
                     {
@@ -287,6 +285,8 @@ namespace UI.tsbReports.Web.FrmtsbReport02
                         exportRow["計畫完成結餘款_金額"] = item["計畫完成結餘款_金額"].ToString();
                         exportRow["收回繳庫日期"] = item["收回繳庫日期"].ToString();
 
+                        exportRow["是否派員就地抽查檔案上傳附件代碼"] = item["是否派員就地抽查檔案上傳附件代碼"].ToString();
+                        _fimPKList.Add(item["是否派員就地抽查檔案上傳附件代碼"].ToString());
                         exportRow["計畫未完成原因"] = getRemarksString(item, new string[] { "計畫未完成原因" });  
                         exportRow["備註"] = getRemarksString(item, _remarkCol);    
 

@@ -23,7 +23,7 @@ using tsbCityT.Domain.DTOs;
 using tsbPayeeRoleT.Interface.Service;
 using tsbPayeeRoleT.Domain.DTOs;
 
-using Microsoft.Practices.Unity;
+using Unity;
 using codPlanCodeT.Interface.Service;
 using codPlanCodeT.Domain.DTOs;
 
@@ -192,7 +192,7 @@ namespace UI.tsbReports.Web.FrmtsbReport07
 
                     // The client watches for this cookie to know that the download has started.
                     Response.AppendCookie(new HttpCookie("hdfDownloadToken", hdfDownloadToken.Value));
-                    ExcelHelper.ExcelHelper.ShowExcelObj.ShowExcel(Data, FileName+".xls");
+                    ExcelHelper.ShowExcelObj.ShowExcel(Data, FileName+".xls");
                 }
                 else
                 {

@@ -23,7 +23,7 @@ using tsbCityT.Domain.DTOs;
 using tsbPayeeRoleT.Interface.Service;
 using tsbPayeeRoleT.Domain.DTOs;
 
-using Microsoft.Practices.Unity;
+using Unity;
 using codPlanCodeT.Interface.Service;
 using codPlanCodeT.Domain.DTOs;
 
@@ -191,7 +191,7 @@ namespace UI.tsbReports.Web.FrmtsbReport08
                     Data.Rows[0]["區間"] = year.ToString() + "年度 " + Get_Date_Data(year, start_month, end_month);
 
                     Response.AppendCookie(new HttpCookie("hdfDownloadToken", hdfDownloadToken.Value));
-                    ExcelHelper.ExcelHelper.ShowExcelObj.ShowExcel(Data, FileName + ".xls");
+                    ExcelHelper.ShowExcelObj.ShowExcel(Data, FileName + ".xls");
                 }
                 else
                 {

@@ -60,7 +60,7 @@ namespace UI.tsbReports.Web.FrmtsbReport09
 
                 // The client watches for this cookie to know that the download has started.
                 Response.AppendCookie(new HttpCookie("hdfDownloadToken", hdfDownloadToken.Value));
-                ExcelHelper.ExcelHelper.ShowExcelObj.ShowExcel(Data, FileName+".xls");
+                ExcelHelper.ShowExcelObj.ShowExcel(Data, FileName+".xls");
             }
             else
             {

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using codPlanCodeT.Domain.DTOs;
+
+namespace codPlanCodeT.Interface.Service
+{
+    public interface IcodPlanCodeService
+    {
+        IEnumerable<codPlanCodeDTO> SelectAllData();
+    }
+}

@@ -1,0 +1,7 @@
+namespace tsbCityT.Domain.DTOs
+{
+    public class tsbCityDTO
+    {
+        public string tsbCityName { get; set; }
+    }
+}

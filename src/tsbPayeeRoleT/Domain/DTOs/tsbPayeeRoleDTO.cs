@@ -1,0 +1,8 @@
+namespace tsbPayeeRoleT.Domain.DTOs
+{
+    public class tsbPayeeRoleDTO
+    {
+        public string tsbPayeeRoleNo { get; set; }
+        public string tsbPayeeRoleName { get; set; }
+    }
+}
