@@ -38,7 +38,7 @@ mkdir -p src/OutputRpt
 (cd src && nohup fastcgi-mono-server4 /applications=/:"$repo/src" /socket=tcp:127.0.0.1:9000 \
     < /dev/null > "$repo/.run/fastcgi.log" 2>&1 & echo $! > "$repo/.run/fastcgi.pid")
 if [ -f .run/nginx.pid ] && kill -0 "$(cat .run/nginx.pid)" 2>/dev/null; then
-    nginx -p "$repo/" -c nginx.conf -s reload
+    nginx -p "$repo/" -c nginx.conf -s reload 2>/dev/null
 else
     nginx -p "$repo/" -c nginx.conf </dev/null >/dev/null 2>&1
 fi

@@ -16,14 +16,14 @@ namespace DB.tsbReports.DAT
         public DataTable SelectData(Dictionary<string, string> search, int year, string startDate, string endDate, string passFlag)
         {
             string end = Parameter("@endDate", ADDate(endDate));
-            string sql = @"SELECT x.*, x.實現數 + x.應付數 + x.保留數 AS 合計 FROM (
-SELECT c.tsbOutlayYear AS 用途別年度, o.oulOutlayName AS 科目, c.tsbPayeeName AS 接受委託單位或個人名稱,
+            string paid = Paid("'1900-01-01'", "DATE_ADD(" + end + ", INTERVAL 1 DAY)");
+            string sql = @"SELECT c.tsbOutlayYear AS 用途別年度, o.oulOutlayName AS 科目, c.tsbPayeeName AS 接受委託單位或個人名稱,
  c.tsbApplyWordNum AS 動支編號, d.dptName AS 組室, c.tsbMarkUserNo AS 承辦人, c.tsbTrustSubsidyName AS 委託辦理事項,
  c.tsbApproveAmount AS 合約金額, c.tsbNoContract AS 無合約金額,
  DATE_FORMAT(c.tsbContractDate, '%Y/%m/%d') AS 訂約日期, DATE_FORMAT(c.tsbPlanEndDate, '%Y/%m/%d') AS 預定完成時間,
  DATE_FORMAT(c.tsbRealEndDate, '%Y/%m/%d') AS 實際完成時間,
- " + Paid("'1900-01-01'", "DATE_ADD(" + end + ", INTERVAL 1 DAY)") + @" AS 實現數,
- c.tsbPayableAmount AS 應付數, c.tsbReserveAmount AS 保留數,
+ " + paid + @" AS 實現數, c.tsbPayableAmount AS 應付數, c.tsbReserveAmount AS 保留數,
+ " + paid + @" + c.tsbPayableAmount + c.tsbReserveAmount AS 合計,
  IF(c.tsbProcureFlag = 'Y', 'V', '') AS 按政府採購法辦理Y, IF(c.tsbProcureFlag = 'N', 'V', '') AS 按政府採購法辦理N,
  IF(c.tsbTrustCategory = '1', 'V', '') AS 行政及政策類, IF(c.tsbTrustCategory = '2', 'V', '') AS 科學及技術類,
  IF(c.tsbTrustCategory = '3', 'V', '') AS 其他委託事項,
@@ -43,7 +43,7 @@ WHERE c.tsbKind = '委辦' AND c.tsbYear = " + Parameter("@year", year)
                 + " AND c.tsbDate BETWEEN " + Parameter("@startDate", ADDate(startDate)) + " AND " + end
                 + (string.IsNullOrEmpty(passFlag) ? "" : " AND c.tsbPassFlag = " + Parameter("@passFlag", passFlag))
                 + Filter(search) + @"
-ORDER BY c.tsbOutlayYear DESC, c.tsbOutlayCode, c.tsbCaseNo) x";
+ORDER BY c.tsbOutlayYear DESC, c.tsbOutlayCode, c.tsbCaseNo";
             return Query(sql);
         }
     }

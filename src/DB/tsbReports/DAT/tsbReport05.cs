@@ -14,8 +14,7 @@ namespace DB.tsbReports.DAT
         public DataTable SelectData(int year, int startMonth, int endMonth)
         {
             Months(year, startMonth, endMonth);
-            return Query(@"SELECT * FROM (
-SELECT r.tsbPayeeRoleName AS 受補助單位類別, c.tsbPayeeRoleType AS 受補助單位類別代碼, c.tsbPayeeName AS 受補助單位,
+            return Query(@"SELECT r.tsbPayeeRoleName AS 受補助單位類別, c.tsbPayeeRoleType AS 受補助單位類別代碼, c.tsbPayeeName AS 受補助單位,
  CONCAT(YEAR(c.tsbDate) - 1911, DATE_FORMAT(c.tsbDate, '/%m/%d')) AS 補助日期,
  " + Paid("@from", "@to") + @" AS 撥款金額,
  CONCAT(YEAR(c.tsbApproveDate) - 1911, DATE_FORMAT(c.tsbApproveDate, '/%m/%d')) AS 核准日期,
@@ -25,8 +24,8 @@ FROM tsbCase c
 LEFT JOIN tsbPayeeRole r ON r.tsbPayeeRoleNo = c.tsbPayeeRoleType
 LEFT JOIN codDepartName d ON d.dptCode = c.tsbMarkUnitNo
 WHERE c.tsbKind = '補助' AND c.tsbYear = " + Parameter("@year", year) + @"
-ORDER BY c.tsbPayeeRoleType, c.tsbCaseNo) x
-WHERE x.撥款金額 > 0");
+HAVING 撥款金額 > 0
+ORDER BY c.tsbPayeeRoleType, c.tsbCaseNo");
         }
     }
 }
