@@ -7,10 +7,22 @@ cd "$(dirname "$0")"
 repo=$(pwd)
 mkdir -p .run
 
-if [ "$1" = stop ]; then
-    [ -f .run/nginx.pid ] && nginx -p "$repo/" -c nginx.conf -s stop || true
-    [ -f .run/fastcgi.pid ] && kill "$(cat .run/fastcgi.pid)" 2>/dev/null || true
+# Stops the FastCGI server that an earlier start left, waiting until it has gone.
+stop_fastcgi() {
+    local pid
+    pid=$(cat .run/fastcgi.pid 2>/dev/null) || return 0
+    kill "$pid" 2>/dev/null || true
+    for i in $(seq 1 40); do
+        ps -o stat= -p "$pid" | grep -qv Z || break
+        sleep 0.5
+    done
+    kill -9 "$pid" 2>/dev/null || true
     rm -f .run/fastcgi.pid
+}
+
+if [ "$1" = stop ]; then
+    [ -f .run/nginx.pid ] && nginx -p "$repo/" -c nginx.conf -s stop 2>/dev/null || true
+    stop_fastcgi
     service mariadb stop </dev/null >/dev/null 2>&1 || true
     exit 0
 fi
@@ -34,8 +46,8 @@ fi
 dotnet build src/UI.tsbReports.Web.csproj -nologo -v q
 mkdir -p src/OutputRpt
 
-[ -f .run/fastcgi.pid ] && kill "$(cat .run/fastcgi.pid)" 2>/dev/null && sleep 1 || true
-(cd src && nohup fastcgi-mono-server4 /applications=/:"$repo/src" /socket=tcp:127.0.0.1:9000 \
+stop_fastcgi
+(cd src; nohup fastcgi-mono-server4 /applications=/:"$repo/src" /socket=tcp:127.0.0.1:9000 \
     < /dev/null > "$repo/.run/fastcgi.log" 2>&1 & echo $! > "$repo/.run/fastcgi.pid")
 if [ -f .run/nginx.pid ] && kill -0 "$(cat .run/nginx.pid)" 2>/dev/null; then
     nginx -p "$repo/" -c nginx.conf -s reload 2>/dev/null
