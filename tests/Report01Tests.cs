@@ -46,14 +46,16 @@ namespace tsbReports.Tests
             Assert.Equal(new[] { only }, b.Table().Select(r => r["委託辦理事項"]).Where(n => n.StartsWith("委辦案")));
         }
 
-        [Fact]
-        public void CoverSpansTheWholeWorkingYear()
+        [Theory]
+        [InlineData(Page, "委託辦理計畫(事項)經費報告表")]
+        [InlineData("/FrmtsbReport02/Default.aspx?MenuID=RPT02", "補、捐(獎)助其他政府機關或團體私人經費報告表")]
+        public void CoverSpansTheWholeWorkingYear(string page, string reportName)
         {
-            var b = Browser.SignedIn(Page);
+            var b = Browser.SignedIn(page);
             b.Press("btnCover");
             Assert.Equal("Cover.xls", b.FileName);
             var row = b.Table().Single();
-            Assert.Equal(("113年度", "〈113年01月01日至113年12月31日〉", "委託辦理計畫(事項)經費報告表"), (row["DataYear"], row["DataDate"], row["ReportName"]));
+            Assert.Equal(("113年度", "〈113年01月01日至113年12月31日〉", reportName), (row["DataYear"], row["DataDate"], row["ReportName"]));
         }
 
         [Fact]

@@ -47,16 +47,6 @@ namespace tsbReports.Tests
             t.Where(r => r["補捐獎助計畫名稱"] != "" || r["SubCatName"] == "總計").Select(r => r["已撥數"]);
 
         [Fact]
-        public void CoverSpansTheWholeWorkingYear()
-        {
-            var b = Browser.SignedIn(Page);
-            b.Press("btnCover");
-            Assert.Equal("Cover.xls", b.FileName);
-            var row = b.Table().Single();
-            Assert.Equal(("113年度", "〈113年01月01日至113年12月31日〉", "補、捐(獎)助其他政府機關或團體私人經費報告表"), (row["DataYear"], row["DataDate"], row["ReportName"]));
-        }
-
-        [Fact]
         public void ShowGridListsTheAttachmentsWithTheirMemoPrefixed()
         {
             var b = Browser.SignedIn(Page);

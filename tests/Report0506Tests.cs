@@ -51,11 +51,12 @@ namespace tsbReports.Tests
         [Theory]
         [InlineData("05")]
         [InlineData("06")]
-        public void AQuarterWithNoPaymentGivesAMessage(string page)
+        public void AQuarterWithNoPaymentGivesAMessageAndKeepsTheSearch(string page)
         {
             var b = Export(page, "4");
             Assert.Null(b.FileName);
             Assert.Contains("alert('無資料可匯出。')", b.Html);
+            Assert.Equal("4", b.Fields()["ddlSeasonType"]);
         }
     }
 }
