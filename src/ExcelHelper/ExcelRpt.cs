@@ -88,10 +88,10 @@ namespace ExcelHelper
         public void SaveAsFile(string path, string format)
         {
             path = LocalPath(path);
-            using (var stream = File.Create(path))
-                _workbook.Write(stream);
+            byte[] xls = ShowExcelObj.ToBytes(_workbook);
+            File.WriteAllBytes(path, xls);
             if (IsDownloadFile)
-                ShowExcelObj.Send(_workbook, Path.GetFileName(path));
+                ShowExcelObj.Send(xls, Path.GetFileName(path));
         }
 
         private static string LocalPath(string path)

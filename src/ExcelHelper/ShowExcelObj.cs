@@ -15,7 +15,7 @@ namespace ExcelHelper
         {
             IWorkbook workbook = new HSSFWorkbook();
             WriteTable(workbook.CreateSheet("Sheet1"), dt, 0);
-            Send(workbook, fileName);
+            Send(ToBytes(workbook), fileName);
         }
 
         /// <summary>
@@ -46,18 +46,23 @@ namespace ExcelHelper
             }
         }
 
-        /// <summary>
-        /// Sends the workbook as an attachment named fileName and ends the response.
-        /// </summary>
-        internal static void Send(IWorkbook workbook, string fileName)
+        internal static byte[] ToBytes(IWorkbook workbook)
         {
-            HttpResponse response = HttpContext.Current.Response;
             var stream = new MemoryStream();
             workbook.Write(stream);
+            return stream.ToArray();
+        }
+
+        /// <summary>
+        /// Sends the .xls as an attachment named fileName and ends the response.
+        /// </summary>
+        internal static void Send(byte[] xls, string fileName)
+        {
+            HttpResponse response = HttpContext.Current.Response;
             response.ClearContent();
             response.ContentType = "application/vnd.ms-excel";
             response.AddHeader("Content-Disposition", "attachment; filename=" + HttpUtility.UrlPathEncode(fileName));
-            response.BinaryWrite(stream.ToArray());
+            response.BinaryWrite(xls);
             response.End();
         }
     }

@@ -15,8 +15,7 @@ namespace DB.tsbReports.DAT
         /// </summary>
         public DataTable SelectData(Dictionary<string, string> search, int year, string startDate, string endDate, string passFlag)
         {
-            string end = Parameter("@endDate", ADDate(endDate));
-            string paid = Paid("'1900-01-01'", "DATE_ADD(" + end + ", INTERVAL 1 DAY)");
+            string paid = PaidToEndDate("3");
             string sql = @"SELECT c.tsbOutlayYear AS 用途別年度, o.oulOutlayName AS 科目, c.tsbPayeeName AS 接受委託單位或個人名稱,
  c.tsbApplyWordNum AS 動支編號, d.dptName AS 組室, c.tsbMarkUserNo AS 承辦人, c.tsbTrustSubsidyName AS 委託辦理事項,
  c.tsbApproveAmount AS 合約金額, c.tsbNoContract AS 無合約金額,
@@ -39,10 +38,7 @@ namespace DB.tsbReports.DAT
 FROM tsbCase c
 LEFT JOIN codOutlayCode o ON o.codCodeVer = c.tsbOutlayYear AND o.oulOutlayCode = c.tsbOutlayCode
 LEFT JOIN codDepartName d ON d.dptCode = c.tsbMarkUnitNo
-WHERE c.tsbKind = '委辦' AND c.tsbYear = " + Parameter("@year", year)
-                + " AND c.tsbDate BETWEEN " + Parameter("@startDate", ADDate(startDate)) + " AND " + end
-                + (string.IsNullOrEmpty(passFlag) ? "" : " AND c.tsbPassFlag = " + Parameter("@passFlag", passFlag))
-                + Filter(search) + @"
+WHERE c.tsbKind = '委辦'" + DatedCases(search, year, startDate, endDate, passFlag) + @"
 ORDER BY c.tsbOutlayYear DESC, c.tsbOutlayCode, c.tsbCaseNo";
             return Query(sql);
         }

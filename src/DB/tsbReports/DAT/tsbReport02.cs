@@ -17,8 +17,7 @@ namespace DB.tsbReports.DAT
         /// </summary>
         public DataTable SelectData(Dictionary<string, string> search, int year, string startDate, string endDate, string passFlag, string prePayCash)
         {
-            string end = Parameter("@endDate", ADDate(endDate));
-            string paid = Paid("'1900-01-01'", "DATE_ADD(" + end + ", INTERVAL 1 DAY)", Parameter("@kind", int.Parse(prePayCash)));
+            string paid = PaidToEndDate(Parameter("@kind", int.Parse(prePayCash)));
             string sql = @"WITH cases AS (
 SELECT c.tsbSubCatCode AS SubCatCode, s.SubCatName, c.tsbPayeeName AS 受補捐獎助單位名稱,
  c.tsbTrustSubsidyName AS 補捐獎助計畫名稱, o.oulOutlayName AS 列支科目名稱,
@@ -31,10 +30,7 @@ SELECT c.tsbSubCatCode AS SubCatCode, s.SubCatName, c.tsbPayeeName AS 受補捐�
 FROM tsbCase c
 LEFT JOIN tsbSubCat s ON s.SubCatCode = c.tsbSubCatCode
 LEFT JOIN codOutlayCode o ON o.codCodeVer = c.tsbOutlayYear AND o.oulOutlayCode = c.tsbOutlayCode
-WHERE c.tsbKind = '補助' AND c.tsbYear = " + Parameter("@year", year)
-                + " AND c.tsbDate BETWEEN " + Parameter("@startDate", ADDate(startDate)) + " AND " + end
-                + (string.IsNullOrEmpty(passFlag) ? "" : " AND c.tsbPassFlag = " + Parameter("@passFlag", passFlag))
-                + Filter(search) + @")
+WHERE c.tsbKind = '補助'" + DatedCases(search, year, startDate, endDate, passFlag) + @")
 SELECT * FROM cases
 UNION ALL
 SELECT s.SubCatCode, s.SubCatName, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL

@@ -49,6 +49,26 @@ namespace DB.tsbReports.DAT
         }
 
         /// <summary>
+        /// The cases of the year dated from startDate to endDate (AD "yyyy/MM/dd", set as
+        /// @endDate), of passFlag when given, matching the search (01, 02).
+        /// </summary>
+        protected string DatedCases(Dictionary<string, string> search, int year, string startDate, string endDate, string passFlag)
+        {
+            return " AND c.tsbYear = " + Parameter("@year", year)
+                + " AND c.tsbDate BETWEEN " + Parameter("@startDate", ADDate(startDate)) + " AND " + Parameter("@endDate", ADDate(endDate))
+                + (string.IsNullOrEmpty(passFlag) ? "" : " AND c.tsbPassFlag = " + Parameter("@passFlag", passFlag))
+                + Filter(search);
+        }
+
+        /// <summary>
+        /// What was paid on case c up to @endDate (DatedCases), of kind as in Paid.
+        /// </summary>
+        protected static string PaidToEndDate(string kind)
+        {
+            return Paid("'1900-01-01'", "DATE_ADD(@endDate, INTERVAL 1 DAY)", kind);
+        }
+
+        /// <summary>
         /// Sets @yearStart, @from and @to: 1 January of the ROC year, the first day of startMonth
         /// and the day after endMonth.
         /// </summary>
