@@ -5,7 +5,7 @@ using Xunit;
 namespace tsbReports.Tests
 {
     /// <summary>
-    /// Issue 7: reports 07 and 08, approved and executed amounts by month range, and 09, the
+    /// Reports 07 and 08, approved and executed amounts by month range, and 09, the
     /// year's payees.
     /// </summary>
     public class Report070809Tests
@@ -70,14 +70,14 @@ namespace tsbReports.Tests
         [Fact]
         public void Report09ListsTheYearsCasesWithWhatWasPaidToEachPayee()
         {
-            var b = Export("09", new Dictionary<string, string> { ["txtDateE"] = "113/06/30" });
+            var b = Export("09", new Dictionary<string, string> { ["txtDateE"] = "113/04/15" });
             Assert.Equal("tsbReport09.xls", b.FileName);
             var t = b.Table();
             Assert.Equal(new[] { "2", "2", "2", "2", "3", "3", "3" }, t.Select(r => r["類別"]));
             Assert.Equal(new[] { "委辦案一", "委辦案二", "委辦案三", "委辦案四", "補助案一", "補助案二", "補助案三" }, t.Select(r => r["計畫名稱"]));
-            Assert.Equal(new[] { "65000", "10000", "0", "0", "120000", "30000", "20000" }, t.Select(r => r["累計核撥金額"]));
+            Assert.Equal(new[] { "65000", "0", "0", "0", "50000", "0", "0" }, t.Select(r => r["累計核撥金額"]));
             Assert.Equal(("宜蘭縣政府", ""), (t[4]["受款人名稱"], t[4]["原始憑證名稱"]));
-            Assert.Equal("民國  113  年  1  月  1  日至  6  月  30  日", t[0]["區間"]);
+            Assert.Equal("民國  113  年  1  月  1  日至  4  月  15  日", t[0]["區間"]);
         }
 
         [Fact]
