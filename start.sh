@@ -60,4 +60,4 @@ for i in $(seq 1 120); do
     [ "$code" = 200 ] && break
     sleep 1
 done
-echo "tsbReports is at http://127.0.0.1:8080/ (sign in at http://127.0.0.1:8080/Account/Login.aspx)"
+echo "tsbReports is at http://127.0.0.1:8080/FrmtsbReport03/Default.aspx (sign in at http://127.0.0.1:8080/Account/Login.aspx)"

@@ -5,7 +5,7 @@ using Xunit;
 namespace tsbReports.Tests
 {
     /// <summary>
-    /// Issue 2: every page opens with its lists filled; rights and sign-in.
+    /// Every page opens with its lists filled; rights and sign-in.
     /// </summary>
     public class PageTests
     {

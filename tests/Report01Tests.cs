@@ -5,7 +5,7 @@ using Xunit;
 namespace tsbReports.Tests
 {
     /// <summary>
-    /// Issue 3: report 01, the commissioned cases.
+    /// Report 01, the commissioned cases.
     /// </summary>
     public class Report01Tests
     {

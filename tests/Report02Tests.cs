@@ -5,7 +5,7 @@ using Xunit;
 namespace tsbReports.Tests
 {
     /// <summary>
-    /// Issue 4: report 02, the subsidised cases by category.
+    /// Report 02, the subsidised cases by category.
     /// </summary>
     public class Report02Tests
     {

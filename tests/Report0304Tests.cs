@@ -6,7 +6,7 @@ using Xunit;
 namespace tsbReports.Tests
 {
     /// <summary>
-    /// Issues 5 and 8: reports 03 and 04, the subsidy budget by plan and city executed to a month.
+    /// Reports 03 and 04, the subsidy budget by plan and city executed to a month.
     /// </summary>
     public class Report0304Tests
     {

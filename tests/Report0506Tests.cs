@@ -6,7 +6,7 @@ using Xunit;
 namespace tsbReports.Tests
 {
     /// <summary>
-    /// Issues 6 and 8: reports 05 and 06, the quarterly subsidy reports.
+    /// Reports 05 and 06, the quarterly subsidy reports.
     /// </summary>
     public class Report0506Tests
     {
