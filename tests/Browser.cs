@@ -22,7 +22,7 @@ namespace tsbReports.Tests
 
         private readonly HttpClient _http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
 
-        public string Html { get; private set; }
+        public string Html { get; set; }
         public Uri Url { get; private set; }
 
         /// <summary>

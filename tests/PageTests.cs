@@ -67,6 +67,12 @@ namespace tsbReports.Tests
             var b = Browser.SignedIn(page, "U002");
             Assert.Contains("您沒有權限進入此單元。", b.Html);
             Assert.DoesNotContain("<form", b.Html);
+
+            // The form of a user who has the right, posted back by one who has not, sends no file.
+            b.Html = Browser.SignedIn(page).Html;
+            b.Press("btnExport");
+            Assert.Null(b.FileName);
+            Assert.Contains("您沒有權限進入此單元。", b.Html);
         }
 
         [Fact]

@@ -46,7 +46,7 @@ namespace UI.tsbReports.Web.FrmtsbReport02
         /// </summary>
         [Dependency]
         public IcodOutlayCodeService _codOutlayCodeService { get; set; }
-        protected void Page_PreRender(object sender, EventArgs e)
+        protected void Page_Load(object sender, EventArgs e)
         {
 
             string _menuID = Request.QueryString["MenuID"];
