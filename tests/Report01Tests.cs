@@ -70,11 +70,13 @@ namespace tsbReports.Tests
             Assert.DoesNotContain("無關.pdf", b.Html);
         }
 
-        [Fact]
-        public void DatesThatMatchNoCaseGiveAMessageAndNoDownload()
+        [Theory]
+        [InlineData("100/01/01", "100/12/31")]
+        [InlineData("", "113/12/31")]
+        public void DatesThatMatchNoCaseGiveAMessageAndNoDownload(string start, string end)
         {
             var b = Browser.SignedIn(Page);
-            b.Press("btnExport", new Dictionary<string, string> { ["txtStartDate"] = "100/01/01", ["txtEndDate"] = "100/12/31" });
+            b.Press("btnExport", new Dictionary<string, string> { ["txtStartDate"] = start, ["txtEndDate"] = end });
             Assert.Null(b.FileName);
             Assert.Contains("alert('無資料可匯出。')", b.Html);
         }

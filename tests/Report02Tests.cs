@@ -56,11 +56,13 @@ namespace tsbReports.Tests
             Assert.DoesNotContain("合約書.pdf", b.Html);
         }
 
-        [Fact]
-        public void DatesThatMatchNoCaseGiveAMessageAndNoDownload()
+        [Theory]
+        [InlineData("txtStartDate", "113/07/01")]
+        [InlineData("txtEndDate", "113/13/01")]
+        public void DatesThatMatchNoCaseGiveAMessageAndNoDownload(string field, string date)
         {
             var b = Browser.SignedIn(Page);
-            b.Press("btnExport", new Dictionary<string, string> { ["txtStartDate"] = "113/07/01" });
+            b.Press("btnExport", new Dictionary<string, string> { [field] = date });
             Assert.Null(b.FileName);
             Assert.Contains("alert('無資料可匯出。')", b.Html);
         }

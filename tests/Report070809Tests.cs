@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
@@ -78,6 +79,11 @@ namespace tsbReports.Tests
             Assert.Equal(new[] { "65000", "0", "0", "0", "50000", "0", "0" }, t.Select(r => r["累計核撥金額"]));
             Assert.Equal(("宜蘭縣政府", ""), (t[4]["受款人名稱"], t[4]["原始憑證名稱"]));
             Assert.Equal("民國  113  年  1  月  1  日至  4  月  15  日", t[0]["區間"]);
+
+            // A 截止日期 that is no date counts to today, as an empty one does.
+            b = Export("09", new Dictionary<string, string> { ["txtDateE"] = "113/02/30" });
+            Assert.Equal(string.Format("民國  {0}  年  1  月  1  日至  {1}  月  {2}  日", DateTime.Now.Year - 1911, DateTime.Now.Month, DateTime.Now.Day),
+                b.Table()[0]["區間"]);
         }
 
         [Fact]

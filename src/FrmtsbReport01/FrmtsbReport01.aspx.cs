@@ -148,7 +148,7 @@ namespace UI.tsbReports.Web.FrmtsbReport01
             // The start date is moved back five years so that earlier-year records still fall in
             // the query range. The report then groups them by the 用途別年度 column. For example,
             // 113/01/01 becomes five years earlier.
-            string startDate = DBConver.ToADDate(DBConver.ToDate(this.txtStartDate.Text).Value.AddYears(-5));
+            string startDate = DBConver.ToADDate(DBConver.ToDate(this.txtStartDate.Text)?.AddYears(-5));
             string endDate = DBConver.ToADDate(DBConver.ToDate(this.txtEndDate.Text));
 			this._memoList = new List<string>();
 			this._oANMemoDic = new Dictionary<string, string>();

@@ -41,7 +41,7 @@ namespace UI.tsbReports.Web.FrmtsbReport09
             DateTime endDate = DateTime.Now.Date;
             
             if (!string.IsNullOrEmpty(this.txtDateE.Text))
-                endDate = DBConver.ToDate(this.txtDateE.Text).Value;
+                endDate = DBConver.ToDate(this.txtDateE.Text) ?? endDate;
 
             // The report always covers DefYear, whatever year was typed into the end-date box.
             DataTable resultDt = GetReport_Data(this.DefYear);

@@ -79,9 +79,14 @@ namespace DB.tsbReports.DAT
             Parameter("@to", new DateTime(year + 1911, endMonth, 1).AddMonths(1));
         }
 
-        protected static DateTime ADDate(string date)
+        /// <summary>
+        /// The AD date "yyyy/MM/dd"; null for text that is no date ("" from the page), so that a
+        /// range with such an end matches no case.
+        /// </summary>
+        protected static DateTime? ADDate(string date)
         {
-            return DateTime.ParseExact(date, "yyyy/MM/dd", CultureInfo.InvariantCulture);
+            DateTime result;
+            return DateTime.TryParseExact(date, "yyyy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out result) ? result : (DateTime?)null;
         }
 
         protected DataTable Query(string sql)
