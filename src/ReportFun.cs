@@ -49,9 +49,6 @@ namespace UI.tsbReports.Web
         public List<double> Sum_Data(List<double> Orgin, List<string> Data)
         {
             List<double> tmp_Data = new List<double>();
-            // tmp_Data is the same list as Orgin, so Orgin is changed in place and also grows by
-            // one zero for each entry of Data.
-            tmp_Data = Orgin;
             for (int i = 0; i <= Data.Count - 1; i++)
             {
                 tmp_Data.Add(0);
