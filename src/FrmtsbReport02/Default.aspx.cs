@@ -350,8 +350,8 @@ namespace UI.tsbReports.Web.FrmtsbReport02
                     var ql3 = l1.GroupBy(m => ShareFunc.DBConvert.ToConvert<string>(m["受補捐獎助單位名稱"], null));
                     foreach (var detail in ql3)
                     {
-                        appendingSummary("", detail.AsEnumerable());
-                        appendingSummaryRow("小計", "", detail.AsEnumerable());
+                        appendingSummary("", detail);
+                        appendingSummaryRow("小計", "", detail);
 
                     }
                 }
@@ -359,9 +359,7 @@ namespace UI.tsbReports.Web.FrmtsbReport02
                 //二級
                 var l2 = item
                     .Where(m => ShareFunc.DBConvert.ToConvert<string>(m["SubCatCode"], null) != item.Key.SubCatCode)
-                    .AsEnumerable()
-                    .GroupBy(m => new { SubCatCode = (ShareFunc.DBConvert.ToConvert<string>(m["SubCatCode"], null).Substring(0, 4)) })
-                    .Select(x => x);
+                    .GroupBy(m => new { SubCatCode = (ShareFunc.DBConvert.ToConvert<string>(m["SubCatCode"], null).Substring(0, 4)) });
 
                 foreach (var subItem2 in l2)
                 {
@@ -377,8 +375,8 @@ namespace UI.tsbReports.Web.FrmtsbReport02
                         var ql3 = l3.GroupBy(m => ShareFunc.DBConvert.ToConvert<string>(m["受補捐獎助單位名稱"], null));
                         foreach (var detail in ql3)
                         {
-                            appendingSummary("", detail.AsEnumerable());
-                            appendingSummaryRow("小計", "", detail.AsEnumerable());
+                            appendingSummary("", detail);
+                            appendingSummaryRow("小計", "", detail);
 
                         }
                     }
@@ -387,9 +385,7 @@ namespace UI.tsbReports.Web.FrmtsbReport02
                     // code equals the four-character key stay in the level-two block.
                     var l4 = subItem2
                         .Where(m => ShareFunc.DBConvert.ToConvert<string>(m["SubCatCode"], null) != subItem2.Key.SubCatCode)
-                        .AsEnumerable()
-                        .GroupBy(m => new { SubCatCode = (ShareFunc.DBConvert.ToConvert<string>(m["SubCatCode"], null).Substring(0, 6)) })
-                        .Select(x => x);
+                        .GroupBy(m => new { SubCatCode = (ShareFunc.DBConvert.ToConvert<string>(m["SubCatCode"], null).Substring(0, 6)) });
 
 
                     foreach (var subItem3 in l4)
@@ -407,8 +403,8 @@ namespace UI.tsbReports.Web.FrmtsbReport02
                             var ql5 = l5.GroupBy(m => ShareFunc.DBConvert.ToConvert<string>(m["受補捐獎助單位名稱"], null));
                             foreach (var detail in ql5)
                             {
-                                appendingSummary("", detail.AsEnumerable());
-                                appendingSummaryRow("小計", "", detail.AsEnumerable());
+                                appendingSummary("", detail);
+                                appendingSummaryRow("小計", "", detail);
 
                             }
                         }
@@ -418,13 +414,12 @@ namespace UI.tsbReports.Web.FrmtsbReport02
                         // therefore yields two separate blocks, each with its own summary row.
                         var l6 = subItem3
                                 .Where(m => ShareFunc.DBConvert.ToConvert<string>(m["SubCatCode"], null) != subItem3.Key.SubCatCode)
-                        .AsEnumerable().GroupBy(m => new
+                        .GroupBy(m => new
                         {
                             SubCat8 = ShareFunc.DBConvert.ToConvert<string>(m["SubCatCode"], null).Substring(0, 8),
                             subCatName = ShareFunc.DBConvert.ToConvert<string>(m["SubCatName"], null),
                             unitName = ShareFunc.DBConvert.ToConvert<string>(m["受補捐獎助單位名稱"], null)
-                        })
-                        .Select(x => x);
+                        });
                         foreach (var _item in l6)
                         {
                             var lastO = _item.First();
@@ -432,12 +427,12 @@ namespace UI.tsbReports.Web.FrmtsbReport02
                             // summary row. Otherwise the summary row comes first, then the detail
                             // rows, then a 小計 row, all for the same rows.
                             if (ShareFunc.DBConvert.ToConvert<string>(lastO["補捐獎助計畫名稱"], null) == null)
-                                appendingSummaryRow(_item.Key.subCatName, "", _item.AsEnumerable());
+                                appendingSummaryRow(_item.Key.subCatName, "", _item);
                             else
                             {
-                                appendingSummaryRow(_item.Key.subCatName, "", _item.AsEnumerable());
-                                appendingSummary("", _item.AsEnumerable());
-                                appendingSummaryRow("小計", "", _item.AsEnumerable());
+                                appendingSummaryRow(_item.Key.subCatName, "", _item);
+                                appendingSummary("", _item);
+                                appendingSummaryRow("小計", "", _item);
                             }
 
                         }

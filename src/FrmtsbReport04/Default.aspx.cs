@@ -25,7 +25,7 @@ namespace UI.tsbReports.Web.FrmtsbReport04
             int strMonthType = DBConver.ToInt(ddlMonthType.SelectedItem.Value);
             //取代原來匯出excel方式採ExcelHelper(使用了 Microsoft.Office.Interop.Excel.dll) 上下標與合完儲存格後公式 post到server上有問題
             DB.tsbReports.DAT.tsbReport04 tsbReportObj= new DB.tsbReports.DAT.tsbReport04();
-            DataTable dt = tsbReportObj.SelectData(Convert.ToInt32(base.DefYear),1,strMonthType);
+            DataTable dt = tsbReportObj.SelectData(base.DefYear,1,strMonthType);
             if (dt.Rows.Count > 0)
             {
                 string rptName = "tsbReport04";

@@ -45,7 +45,7 @@ namespace UI.tsbReports.Web.FrmtsbReport05
             DB.tsbReports.DAT.tsbReport05 tsbReportObj =new DB.tsbReports.DAT.tsbReport05();
             // The year comes from base.DefYear, and months kindMonth through kindMonthAdd cover
             // one quarter, for example months 4 to 6 for quarter 2.
-            DataTable dt = tsbReportObj.SelectData(Convert.ToInt32(base.DefYear), kindMonth, kindMonthAdd);
+            DataTable dt = tsbReportObj.SelectData(base.DefYear, kindMonth, kindMonthAdd);
             if (dt.Rows.Count > 0)
             {
                 string rptName = "tsbReport05";

@@ -163,8 +163,8 @@ namespace UI.tsbReports.Web.FrmtsbReport07
 
         protected void btnExport_Click(object sender, EventArgs e)
         {
-            int start_month = StrFun.atoi(((ListItem)this.ddlStartMonth.SelectedItem).Value);
-            int end_month = StrFun.atoi(((ListItem)this.ddlEndMonth.SelectedItem).Value);
+            int start_month = StrFun.atoi(this.ddlStartMonth.SelectedItem.Value);
+            int end_month = StrFun.atoi(this.ddlEndMonth.SelectedItem.Value);
 
             // A start month later than the end month is refused before any query runs.
             if (start_month > end_month)

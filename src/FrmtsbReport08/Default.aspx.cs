@@ -165,8 +165,8 @@ namespace UI.tsbReports.Web.FrmtsbReport08
         {
             // Unlike report 07, the year here comes from the session rather than from DefYear.
             int year = StrFun.atoi(Session["default_Year"].ToString());
-            int start_month = StrFun.atoi(((ListItem)this.ddlStartMonth.SelectedItem).Value);
-            int end_month = StrFun.atoi(((ListItem)this.ddlEndMonth.SelectedItem).Value);
+            int start_month = StrFun.atoi(this.ddlStartMonth.SelectedItem.Value);
+            int end_month = StrFun.atoi(this.ddlEndMonth.SelectedItem.Value);
 
             // A start month later than the end month is refused before any query runs.
             if (start_month > end_month)
