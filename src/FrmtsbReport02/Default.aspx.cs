@@ -522,7 +522,6 @@ namespace UI.tsbReports.Web.FrmtsbReport02
         string getFootMemo(short tsbYear)
         {
             string resultStr = "";
-            var dao = new tsbReport02();
             var dt = new tsbReport02().SelectMemoData(_memoList, tsbYear);
             for (int i = 0; i < dt.Rows.Count; i++)
             {

@@ -95,7 +95,6 @@ namespace UI.tsbReports.Web.FrmtsbReport04
             dt.Columns.Add(dc);
 
             DataRow dr = dt.NewRow();
-            dr = dt.NewRow();
             dr["備註"] = "";
             dt.Rows.Add(dr);
             return dt;

@@ -256,8 +256,6 @@ namespace UI.tsbReports.Web.FrmtsbReport08
             }
 
             DataRow dr;
-            // This first row is thrown away; each pass of the loop makes a new row.
-            dr = dt.NewRow();
             for (int i = 0; i <= Data.Rows.Count - 1; i++)
             {
                 dr = dt.NewRow();

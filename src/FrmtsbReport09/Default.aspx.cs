@@ -93,8 +93,6 @@ namespace UI.tsbReports.Web.FrmtsbReport09
             }
 
             DataRow dr;
-            // This first row is never added; each pass of the loop creates its own row.
-            dr = dt.NewRow();
             for (int i = 0; i <= Data.Rows.Count - 1; i++)
             {
                 dr = dt.NewRow();
