@@ -34,7 +34,7 @@ namespace UI.tsbReports.Web.FrmtsbReport05
             switch (strSeasonType)
             {
                 case 1:
-                    kindMonth = 1 + 0 * plusMonthAdd;
+                    kindMonth = plusMonth;
                     break;
                 default:
                     kindMonth = plusMonth + (strSeasonType - 1) * plusMonthAdd;

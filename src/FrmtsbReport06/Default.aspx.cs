@@ -110,7 +110,7 @@ namespace UI.tsbReports.Web.FrmtsbReport06
             switch (strSeasonType)
             {
                 case 1:
-                    kindMonth = 1 + 0 * plusMonthAdd;
+                    kindMonth = plusMonth;
                     break;
                 default:
                     kindMonth = plusMonth + (strSeasonType - 1) * plusMonthAdd;
