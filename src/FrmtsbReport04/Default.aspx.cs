@@ -22,10 +22,10 @@ namespace UI.tsbReports.Web.FrmtsbReport04
 
         protected void btnExport_Click(object sender, EventArgs e)
         {
-            int strMonthType = DBConver.ToInt(ddlMonthType.SelectedItem.Value);
+            int monthType = DBConver.ToInt(ddlMonthType.SelectedItem.Value);
             //取代原來匯出excel方式採ExcelHelper(使用了 Microsoft.Office.Interop.Excel.dll) 上下標與合完儲存格後公式 post到server上有問題
             DB.tsbReports.DAT.tsbReport04 tsbReportObj= new DB.tsbReports.DAT.tsbReport04();
-            DataTable dt = tsbReportObj.SelectData(base.DefYear,1,strMonthType);
+            DataTable dt = tsbReportObj.SelectData(base.DefYear,1,monthType);
             if (dt.Rows.Count > 0)
             {
                 string rptName = "tsbReport04";
@@ -43,7 +43,7 @@ namespace UI.tsbReports.Web.FrmtsbReport04
                 Response.AppendCookie(new HttpCookie("hdfDownloadToken", hdfDownloadToken.Value));
                 // The month is padded to two digits, so March becomes "03" and file names have a
                 // fixed width.
-                Export_Excel_Custom_FileName(expReport, Remark, rptName, "57005", base.DefYear.ToString(), strMonthType.ToString().PadLeft(2, '0'));
+                Export_Excel_Custom_FileName(expReport, Remark, rptName, "57005", base.DefYear.ToString(), monthType.ToString().PadLeft(2, '0'));
             }
             else
             {

@@ -25,19 +25,19 @@ namespace UI.tsbReports.Web.FrmtsbReport05
 
         protected void btnExport_Click(object sender, EventArgs e)
         {
-            int strSeasonType = DBConver.ToInt(ddlSeasonType.SelectedItem.Value);
+            int seasonType = DBConver.ToInt(ddlSeasonType.SelectedItem.Value);
             int kindMonth = 0;
             int kindMonthAdd = 0;
             int plusMonth = 1;
             int plusMonthAdd = 3;
             //若有修改此處 查詢也要一起修改
-            switch (strSeasonType)
+            switch (seasonType)
             {
                 case 1:
                     kindMonth = plusMonth;
                     break;
                 default:
-                    kindMonth = plusMonth + (strSeasonType - 1) * plusMonthAdd;
+                    kindMonth = plusMonth + (seasonType - 1) * plusMonthAdd;
                     break;
             }
              kindMonthAdd = kindMonth + 2;
@@ -54,7 +54,7 @@ namespace UI.tsbReports.Web.FrmtsbReport05
                 dc.ColumnName = "季別";
                 expReport.Columns.Add(dc);
                 // Row 0 is the grand-total row, and only that row carries the period text.
-                expReport.Rows[0]["季別"] = base.DefYear.ToString()+"年度截至第"+strSeasonType.ToString()+"季止";
+                expReport.Rows[0]["季別"] = base.DefYear.ToString()+"年度截至第"+seasonType.ToString()+"季止";
 
                 //下載檔案 不可上下標與公式
                 Response.AppendCookie(new HttpCookie("hdfDownloadToken", hdfDownloadToken.Value));

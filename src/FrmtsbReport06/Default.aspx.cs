@@ -99,26 +99,26 @@ namespace UI.tsbReports.Web.FrmtsbReport06
         {
             // The year comes from the session rather than the search panel, so the export always
             // uses the year the user is currently working in.
-            int strYear = Session["default_Year"].ToString().atoi();
+            int year = Session["default_Year"].ToString().atoi();
             this.SearchValue = GetSearchData();
-            int strSeasonType = ddlSeasonType.SelectedItem.Value.atoi();
+            int seasonType = ddlSeasonType.SelectedItem.Value.atoi();
             int kindMonth = 0;
             int kindMonthAdd = 0;
             int plusMonth = 1;
             int plusMonthAdd = 3;
             //若有修改此處 查詢也要一起修改
-            switch (strSeasonType)
+            switch (seasonType)
             {
                 case 1:
                     kindMonth = plusMonth;
                     break;
                 default:
-                    kindMonth = plusMonth + (strSeasonType - 1) * plusMonthAdd;
+                    kindMonth = plusMonth + (seasonType - 1) * plusMonthAdd;
                     break;
             }
             // The quarter always covers three months, so quarter 3 queries months 7 through 9.
             kindMonthAdd = kindMonth + 2;
-            DataTable dt = GetReport_Data(strYear, kindMonth, kindMonthAdd);
+            DataTable dt = GetReport_Data(year, kindMonth, kindMonthAdd);
             if (dt.Rows.Count > 0)
             {
                 string rptName = "tsbReport06";
@@ -128,10 +128,10 @@ namespace UI.tsbReports.Web.FrmtsbReport06
                 expReport.Columns.Add(dc);
                 // Row 0 is the grand-total row inserted by Export_Report_Data, so the period label
                 // is written only on that row. The year is printed as a 民國 year.
-                expReport.Rows[0]["季別"] = "民國" + strYear.ToString() + "年度第" + strSeasonType.ToString() + "季";
+                expReport.Rows[0]["季別"] = "民國" + year.ToString() + "年度第" + seasonType.ToString() + "季";
 
                 Response.AppendCookie(new HttpCookie("hdfDownloadToken", hdfDownloadToken.Value));
-                Export_Excel_Custom_FileName(expReport, rptName, "57005", strYear.ToString(), strSeasonType.ToString());
+                Export_Excel_Custom_FileName(expReport, rptName, "57005", year.ToString(), seasonType.ToString());
                
             }
             else {
