@@ -114,12 +114,12 @@ namespace UI.tsbReports.Web.FrmtsbReport04
                 ReportedRows.Columns.Add(dc);
             }
             //先產生各縣市名稱列
-            foreach (var country in Get_CityName())
+            foreach (var city in Get_CityName())
             {
                 for (int i = 11; i <= 13; i++)
                 {
                     DataColumn dc = new DataColumn();
-                    dc.ColumnName = country + cols[i];
+                    dc.ColumnName = city + cols[i];
                     ReportedRows.Columns.Add(dc);
                 }
             }
